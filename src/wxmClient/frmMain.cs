@@ -397,7 +397,7 @@ namespace wxmClient
         private void frmMain_Load(object sender, EventArgs e)
         {
             string assPath = System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase;
-            string myPath = assPath.Replace("file:///", String.Empty);
+            string myPath = new Uri(assPath).LocalPath;
             //Collects information about a file on the host computer. 
             System.Diagnostics.FileVersionInfo v = System.Diagnostics.FileVersionInfo.GetVersionInfo(myPath);
             FileVers = v.FileVersion;
@@ -467,10 +467,10 @@ namespace wxmClient
                         mnuDownload_Click(null, null);
                     }
                 }
-
-                // resume timer and close us after .5 second
-                tmrEnd.Enabled = true;
             }
+
+            // resume timer and close us after .5 second
+            tmrEnd.Enabled = true;
         }
 
         private void tmrEnd_Tick(object sender, EventArgs e)
