@@ -11,9 +11,9 @@ namespace wxmClient
 {
     public partial class frmMain : Form
     {
-        public const string LOCAL_SENDDIR = @"Send\";
-        public const string LOCAL_RECVDIR = @"Recv\";
-        public const string LOCAL_TEMPRECVDIR = @"Recv\Working\";
+        public static readonly string LOCAL_SENDDIR = "Send" + Path.DirectorySeparatorChar;
+        public static readonly string LOCAL_RECVDIR = "Recv" + Path.DirectorySeparatorChar;
+        public static readonly string LOCAL_TEMPRECVDIR = LOCAL_RECVDIR + "Working" + Path.DirectorySeparatorChar;
 
         /// <summary>
         /// Upload block size in bytes. A file of L bytes is sent as L / 30000 + 1 blocks, so 65000
@@ -403,10 +403,10 @@ namespace wxmClient
             FileVers = v.FileVersion;
             //Sets the apps text to have the FileVers appended to the end which then would show up as setting our apps title to...  UPS Connect v~
             this.Text = this.Text + " v" + FileVers;
-            // These relative paths resolve against the current working directory, while downloads
-            // use paths under MessLog.ApplicationPath().
-            Directory.CreateDirectory(LOCAL_RECVDIR);
-            Directory.CreateDirectory(LOCAL_TEMPRECVDIR);
+            // Created under MessLog.ApplicationPath(), where downloads write, whatever the current
+            // working directory is.
+            Directory.CreateDirectory(MessLog.ApplicationPath() + LOCAL_RECVDIR);
+            Directory.CreateDirectory(MessLog.ApplicationPath() + LOCAL_TEMPRECVDIR);
             tmrStart.Enabled = true;
         } //End of (Form Load)
 
