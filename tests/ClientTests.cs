@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -77,5 +78,40 @@ public class ClientTests
         Assert.Equal("", client.Run("/i"));
         Assert.Empty(Received("mailups", "A00005_"));
         Assert.True(File.Exists(client.In("send/a.obrazo")));
+    }
+
+    private string Offer(string user, string name, byte[] data)
+    {
+        string outbox = service.In("outbox/" + user);
+        Directory.CreateDirectory(outbox);
+        File.WriteAllBytes(Path.Combine(outbox, name), data);
+        return outbox;
+    }
+
+    [Fact]
+    public void DownloadWithoutPromptReceivesEveryOfferedFile()
+    {
+        Client client = new Client("A00006", "A00006001");
+        byte[] big = Enumerable.Range(0, 70000).Select(i => (byte)(i * 13)).ToArray();
+        Offer("A00006001", "big.dat", big);
+        string outbox = Offer("A00006001", "small.txt", new byte[] { 1, 2, 3 });
+        Assert.Contains("Downloaded 2 files", client.Run());
+        Assert.Equal(big, File.ReadAllBytes(client.In("Recv/big.dat")));
+        Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(client.In("Recv/small.txt")));
+        Assert.Empty(Directory.GetFiles(outbox));
+        Assert.Contains("[ODTRIGGER]\r\nDate=" + DateTime.Now.AddDays(1).ToString("yyyyMMdd") + "\r\nRandom=-1\r\nOffset=0\r\n",
+            File.ReadAllText(client.In("worldpro.ini")));
+    }
+
+    [Fact]
+    public void UnansweredPromptExitsAndDownloadsNothing()
+    {
+        Client client = new Client("A00007", "A00007001", 0);
+        string outbox = Offer("A00007001", "small.txt", new byte[] { 1 });
+        string log = client.Run();
+        Assert.Contains("User Failed to Respond", log);
+        Assert.DoesNotContain("Downloaded", log);
+        Assert.Single(Directory.GetFiles(outbox));
+        Assert.Empty(Directory.GetFiles(client.In("Recv")));
     }
 }
