@@ -403,10 +403,11 @@ namespace wxmClient
             FileVers = v.FileVersion;
             //Sets the apps text to have the FileVers appended to the end which then would show up as setting our apps title to...  UPS Connect v~
             this.Text = this.Text + " v" + FileVers;
-            // Created under MessLog.ApplicationPath(), where downloads write, whatever the current
-            // working directory is.
+            // Created under MessLog.ApplicationPath(), where downloads write and shipment files are
+            // looked for, whatever the current working directory is.
             Directory.CreateDirectory(MessLog.ApplicationPath() + LOCAL_RECVDIR);
             Directory.CreateDirectory(MessLog.ApplicationPath() + LOCAL_TEMPRECVDIR);
+            Directory.CreateDirectory(MessLog.ApplicationPath() + @"send");
             tmrStart.Enabled = true;
         } //End of (Form Load)
 
@@ -584,9 +585,10 @@ namespace wxmClient
                     {
                         // Each block is appended by reopening the temp file, so only the delete on
                         // the first block keeps old data out.
-                        FileStream fs = new FileStream(tmpFn, FileMode.Append, FileAccess.Write);
-                        fs.Write(Buf, 0, Ln);
-                        fs.Close();
+                        using (FileStream fs = new FileStream(tmpFn, FileMode.Append, FileAccess.Write))
+                        {
+                            fs.Write(Buf, 0, Ln);
+                        }
                     }
                     catch
                     {
