@@ -193,7 +193,7 @@ namespace wxmClient
                     // The loop tests tries-- >= 0, so starting at 3 allows up to four attempts: 3,
                     // 2, 1 and 0.
                     int tries = 3;
-                    int fileID = -99, stata;
+                    int fileID = -99, stat;
                     // A negative id from StartUploadEx counts the same as an exception; both lead
                     // to another attempt.
                     while ((tries-- >= 0) && (fileID < 0))
@@ -236,15 +236,15 @@ namespace wxmClient
                             }
                             // Each block gets its own four attempts. The service returns 1 when it
                             // accepts a block.
-                            tries = 3; stata = -99;
-                            while (tries-- >= 0 && (stata != 1))
+                            tries = 3; stat = -99;
+                            while (tries-- >= 0 && (stat != 1))
                             {
                                 try
                                 {
-                                    stata = service.UploadBlock(req, fileID, blockNo, CRC, done, buf);
-                                    if (stata != 1)
+                                    stat = service.UploadBlock(req, fileID, blockNo, CRC, done, buf);
+                                    if (stat != 1)
                                     {
-                                        Log("Block error {0} retrying...", stata);
+                                        Log("Block error {0} retrying...", stat);
                                     }
                                 }
                                 catch (Exception Ex)
@@ -262,17 +262,17 @@ namespace wxmClient
                             blockNo++;
                             prgBar.PerformStep();
                             Application.DoEvents();
-                            if (stata != 1)
+                            if (stat != 1)
                             {
-                                Log("Block {0} failed with code {1}", blockNo, stata);
+                                Log("Block {0} failed with code {1}", blockNo, stat);
                             }
-                        } while (!done && (stata == 1));
+                        } while (!done && (stat == 1));
                         // The stream is closed here so that File.Delete below can remove the file.
                         // Setting it to null stops the finally block from closing it a second
                         // time.
                         fs.Close(); 
                         fs = null;
-                        if (stata == 1)
+                        if (stat == 1)
                         {
                             Log("Upload Successful TS: {0}", DateTime.Now.Subtract(StartTime).TotalSeconds);
                             if (delOnSuccess)
