@@ -42,8 +42,7 @@ namespace wxmClient
         // Force Callback for prompt
         private bool ForceCallBack(bool Enable)
         {
-            bool ret = CurrentCB;
-            return ret;
+            return CurrentCB;
         }
         #region INI I/O
         /// <summary>
@@ -515,8 +514,7 @@ namespace wxmClient
                 {
                     using (var stream = File.OpenRead(fn))
                     {
-                        var hash = BitConverter.ToString(md5.ComputeHash(stream));
-                        ret = hash;
+                        ret = BitConverter.ToString(md5.ComputeHash(stream));
                     }
                 }
             }
@@ -557,11 +555,11 @@ namespace wxmClient
             Log("Receiving Object: '{0}' File: {1}", obj.Name, obj.Files[ndx].FileName);
             //Grab our WP directory and our file name as well as the extension and put that into a string
             string tmpFn = String.Format("{0}{1}{2}", MessLog.ApplicationPath(), LOCAL_TEMPRECVDIR, Path.ChangeExtension(obj.Files[ndx].FileName, ".tmp"));
-            string recvCheckFn = String.Format("{0}{1}{2}", MessLog.ApplicationPath(), LOCAL_RECVDIR, obj.Files[ndx].FileName);
+            string recvFn = String.Format("{0}{1}{2}", MessLog.ApplicationPath(), LOCAL_RECVDIR, obj.Files[ndx].FileName);
             // File names come from the service, so both targets are resolved and must stay inside
             // their folders before anything is written.
             if (!IsInsideFolder(tmpFn, MessLog.ApplicationPath() + LOCAL_TEMPRECVDIR) ||
-                !IsInsideFolder(recvCheckFn, MessLog.ApplicationPath() + LOCAL_RECVDIR))
+                !IsInsideFolder(recvFn, MessLog.ApplicationPath() + LOCAL_RECVDIR))
             {
                 Log("Download: invalid file name {0}", obj.Files[ndx].FileName);
                 return ret;
@@ -617,12 +615,11 @@ namespace wxmClient
                     }
                     else if (service.AckFile(req, obj, obj.Files[ndx]))
                     {
-                        string RecvFn = String.Format("{0}{1}{2}", MessLog.ApplicationPath(), LOCAL_RECVDIR, obj.Files[ndx].FileName);
-                        if (File.Exists(RecvFn))
+                        if (File.Exists(recvFn))
                         {
-                            File.Delete(RecvFn);
+                            File.Delete(recvFn);
                         }
-                        File.Move(tmpFn, RecvFn);
+                        File.Move(tmpFn, recvFn);
                         Log("Download: {0} success", obj.Files[ndx].FileName);
                         ForceCallBack(cb);      // restore CallBack
                         ret = true;
